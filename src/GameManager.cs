@@ -263,6 +263,27 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
+    /// The rating panel's buttons. Each closes it and resumes, unless the intro notification still
+    /// holds the game; "No" also saves "ShowAgain" so the panel stays away after.
+    /// </summary>
+    public void btnLikeUsLater()
+    {
+        LikeUsPanel.SetActive(false);
+        if (!NotificationPanel.active)
+        {
+            Time.timeScale = 1;
+        }
+        AS.clip = ClickSound;
+        AS.Play();
+    }
+
+    public void btnLikeUsNo()
+    {
+        PlayerPrefs.SetString("ShowAgain", "No");
+        btnLikeUsLater();
+    }
+
+    /// <summary>
     /// Toggles on exact values 1 and 0 only. Any other time scale leaves the pause state as it is.
     /// </summary>
     public void btnPause_Resume()

@@ -23,9 +23,9 @@ public class LevelManagerNormal : MonoBehaviour
 	AudioSource AS;
 
 	void Awake(){
-		// The saved index must lie within Cars; a missing key reads as 0, so the first car is the
-		// default.
-		Player = Instantiate (Cars [PlayerPrefs.GetInt ("CurrentCar")]);
+		// "CurrentCar" is saved one-based, so car N is Cars [N - 1]; a missing key reads as 0, so
+		// the first car is the default.
+		Player = Instantiate (Cars [Mathf.Max (PlayerPrefs.GetInt ("CurrentCar") - 1, 0)]);
 		Player.transform.position = StartPoint.transform.position;
 		Player.transform.rotation = StartPoint.transform.rotation;
 		RCCCamera.GetComponent<RCC_Camera> ().playerCar = Player.transform;
