@@ -1,7 +1,6 @@
 // Stand-in for the game engine's object model (UnityEngine): scene objects, components and
 // behaviours, with only the members the scripts, the example and the tests call. Nothing is
 // rendered; the frame loop and scene loading are in Engine.cs.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,8 +17,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return o != null && !o.destroyed; }
 
         internal Object Copy() { Object copy = (Object)MemberwiseClone(); copy.destroyed = false; return copy; }
-
-        public override string ToString() { return name; }
 
         public static T Instantiate<T>(T original) where T : Object
         {
@@ -114,7 +111,7 @@ namespace UnityEngine
         Transform parentValue;
 
         public Vector3 position;
-        public Quaternion rotation = Quaternion.identity;
+        public Quaternion rotation;
         public Vector3 localScale = new Vector3(1, 1, 1);
 
         public Transform parent
@@ -127,8 +124,6 @@ namespace UnityEngine
                 if (value != null) value.children.Add(this); else Engine.roots.Add(gameObject);
             }
         }
-
-        public int childCount { get { return children.Count; } }
 
         public Transform GetChild(int index) { return children[index]; }
 

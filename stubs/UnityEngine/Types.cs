@@ -27,8 +27,6 @@ namespace UnityEngine
     {
         public Vector3 eulerAngles;
 
-        public static Quaternion identity { get { return new Quaternion(); } }
-
         public static Quaternion Euler(float x, float y, float z) { return new Quaternion { eulerAngles = new Vector3(x, y, z) }; }
     }
 
@@ -140,9 +138,8 @@ namespace UnityEngine
         public AudioClip clip;
         public bool mute;
         public float volume = 1;
-        public bool isPlaying { get; private set; }
-
-        public void Play() { isPlaying = true; }
+        /// <summary>Nothing is heard here.</summary>
+        public void Play() { }
     }
 
     public class RuntimeAnimatorController : Object { }
