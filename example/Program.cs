@@ -26,7 +26,8 @@ public static class Host
             if (line.Trim() == "" || line.StartsWith("#")) continue;
             Console.WriteLine("> " + line);
             List<string> before = Screen().Concat(Prefs()).ToList();
-            Do(line);
+            try { Do(line); }
+            catch (Exception e) { Console.WriteLine("  can't do that: " + e.Message); }
             List<string> after = Screen().Concat(Prefs()).ToList();
             if (after[0] != before[0]) before = before.Where(b => b.StartsWith("pref ")).ToList();
             foreach (string changed in after.Except(before)) Console.WriteLine("  " + changed);
