@@ -11,10 +11,13 @@ using Xunit;
 /// example's own commands.</summary>
 static class Play
 {
+    static readonly string prefsFile = Path.GetTempFileName();
+
     public static void Start(string scene, params (string key, object value)[] prefs)
     {
         Engine.Reset();
-        Engine.PrefsFile = Path.GetTempFileName();
+        File.Delete(prefsFile);
+        Engine.PrefsFile = prefsFile;
         foreach ((string key, object value) in prefs)
             if (value is int) PlayerPrefs.SetInt(key, (int)value); else PlayerPrefs.SetString(key, (string)value);
         AdsManager.Instance.Ready = true;
