@@ -136,6 +136,7 @@ public class CarSelectionPanel : MonoBehaviour
     {
         if (CarAnimator.runtimeAnimatorController == null)
         {
+            t = 1;
             // We will remove look target of camera. We will plan to set its position and rotation back.
             MainCamera.GetComponent<RCC_CameraOrbit>().target = null;
             MainCamera.transform.position = MainCameraTransform.position;
@@ -162,11 +163,11 @@ public class CarSelectionPanel : MonoBehaviour
         // If there is any car, we will let it drive off by enabling its physics and AI.
         if (Car != null)
         {
-            // The old reference is overwritten below without being destroyed, so each switch
-            // leaves the previous car driving under AI.
+            // The old car drives off under AI and is removed once the switch is over.
             Car.GetComponent<Rigidbody>().isKinematic = false;
             Car.GetComponent<RCC_CarControllerV3>().enabled = true;
             Car.GetComponent<RCC_AICarController>().enabled = true;
+            Destroy(Car, 3f);
         }
 
         if (t != 0)

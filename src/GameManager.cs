@@ -607,7 +607,7 @@ public class GameManager : MonoBehaviour
 
                 infoText1.text = Rank;
                 infoText2.text = Lap;
-                infoText3.text = "00:" + FinishTotalTime;
+                infoText3.text = FinishTotalTime;
                 TotalText.text = otherBonus.ToString();
             }
 
@@ -844,9 +844,9 @@ public class GameManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Escape pauses and resumes only while neither end panel is open, so it cannot restart
-        // time after the race is over.
-        if (Input.GetKeyDown(KeyCode.Escape) && !LevelCompletePanel.active && !GameOverPanel.active)
+        // Escape pauses and resumes only while neither end panel, the intro nor the rating panel
+        // is open, so it cannot restart time behind them.
+        if (Input.GetKeyDown(KeyCode.Escape) && !LevelCompletePanel.active && !GameOverPanel.active && !NotificationPanel.active && !LikeUsPanel.active)
         {
 
             btnPause_Resume();

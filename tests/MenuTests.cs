@@ -46,10 +46,11 @@ public class MenuTests
         Assert.True(Play.Shown("btnPre"));
         Play.Do("call CarSelectionPanel btnPre", "wait 3.5");
         Assert.Equal(0.5f, Play.Obj("FillerSpeed").GetComponent<Image>().fillAmount);
+        Assert.Null(Play.Obj("Car2(Clone)"));
     }
 
     [Fact]
-    public void NextIsIgnoredWhileACarSwitches()
+    public void NextAndPreviousAreIgnoredWhileACarSwitches()
     {
         Play.Start("CarSelection");
         Play.Do("call CarSelectionPanel btnNext", "wait 3.5");
@@ -57,6 +58,11 @@ public class MenuTests
         Play.Do("call CarSelectionPanel btnNext", "wait 0.5", "call CarSelectionPanel btnNext", "wait 3.5");
         Assert.NotNull(Play.Obj("Car2(Clone)"));
         Assert.Null(Play.Obj("Car3(Clone)"));
+
+        Play.Start("CarSelection", ("CurrentCar", 3), ("7", 1));
+        Play.Do("wait 3.5", "call CarSelectionPanel btnPre", "wait 0.5", "call CarSelectionPanel btnPre", "wait 3.5");
+        Assert.NotNull(Play.Obj("Car2(Clone)"));
+        Assert.Null(Play.Obj("Car1(Clone)"));
     }
 
     [Fact]

@@ -153,6 +153,11 @@ public class RaceTests
         Play.Do("call GameManager btnPause_Resume", "call GameManager GameOver", "key Escape");
         Assert.Equal(1, Time.timeScale);
         Assert.False(Play.Shown("PausePanel"));
+
+        Play.Start("1");
+        Play.Do("key Escape", "call GameManager btnLikeUsLater", "key Escape");
+        Assert.Equal(0, Time.timeScale);
+        Assert.False(Play.Shown("PausePanel"));
     }
 
     [Fact]
@@ -228,7 +233,7 @@ public class RaceTests
 
         Play.Race(2);
         Play.Do("wait 75.4", "call GameManager LevelCompleted Elimination 1 3 x");
-        Assert.Equal("00:01:15", Play.Text("infoText3"));
+        Assert.Equal("01:15", Play.Text("infoText3"));
         Assert.True(Play.Obj("GoldImage").activeSelf);
     }
 

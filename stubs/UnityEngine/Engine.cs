@@ -22,6 +22,7 @@ namespace UnityEngine
 
         internal static readonly List<GameObject> roots = new List<GameObject>();
         static readonly List<Routine> routines = new List<Routine>();
+        static readonly Dictionary<GameObject, double> doomed = new Dictionary<GameObject, double>();
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static bool building;
         static string pendingScene;
@@ -63,6 +64,7 @@ namespace UnityEngine
         {
             foreach (GameObject root in roots.ToList()) Destroy(root);
             routines.Clear();
+            doomed.Clear();
             keys.Clear();
             Errors.Clear();
             pendingScene = null;
@@ -108,6 +110,11 @@ namespace UnityEngine
             foreach (Routine r in routines.ToList())
                 if (routines.Contains(r) && (r.timed ? (r.real ? realClock : scaledClock) + 1e-4 >= r.until : frame > r.frame))
                     Advance(r);
+            foreach (KeyValuePair<GameObject, double> d in doomed.Where(d => scaledClock + 1e-4 >= d.Value).ToList())
+            {
+                doomed.Remove(d.Key);
+                if (d.Key) Destroy(d.Key);
+            }
             keys.Clear();
             if (pendingScene == null) return false;
             string scene = pendingScene;
@@ -206,6 +213,8 @@ namespace UnityEngine
             if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
             else roots.Remove(go);
         }
+
+        internal static void DestroyAfter(GameObject go, float seconds) { doomed[go] = scaledClock + seconds; }
 
         internal static void StartRoutine(MonoBehaviour owner, IEnumerator body)
         {

@@ -27,6 +27,8 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Engine.Destroy((GameObject)obj); }
 
+        public static void Destroy(Object obj, float t) { Engine.DestroyAfter((GameObject)obj, t); }
+
         /// <summary>Keeps a root object alive across scene loads.</summary>
         public static void DontDestroyOnLoad(Object target) { ((GameObject)target).keep = true; }
 
