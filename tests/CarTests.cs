@@ -1,11 +1,11 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>What cars meet on the track (J14, J15).</summary>
+/// <summary>What cars meet on the track.</summary>
 public class CarTests
 {
     [Fact]
-    public void J14_StoperHaltsTheCarSpinsTheWheelsAndTurnsTheCamera()
+    public void StoperHaltsTheCarSpinsTheWheelsAndTurnsTheCamera()
     {
         Play.Race(2);
         Play.Do("wait 7", "call GameManager LevelCompleted Race 1 3 01:00", "trigger Player Stoper");
@@ -32,7 +32,7 @@ public class CarTests
     }
 
     [Fact]
-    public void J15_AIBoostComesEvery15To39SecondsForFive()
+    public void AIBoostComesEvery15To39SecondsForFive()
     {
         Play.Race(2);
         GameObject[] effects = { Play.Obj("AICar1").transform.Find("BoostEffect").gameObject, Play.Obj("AICar2").transform.Find("BoostEffect").gameObject };

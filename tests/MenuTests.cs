@@ -2,11 +2,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The main menu and car selection (J1 to J5).</summary>
+/// <summary>The main menu and car selection.</summary>
 public class MenuTests
 {
     [Fact]
-    public void J1_LevelButtonsUnlockAndLeadThroughCarSelection()
+    public void LevelButtonsUnlockAndLeadThroughCarSelection()
     {
         Play.Start("MainMenu", ("5", 1));
         Assert.Equal(new[] { AdsManager.AdType.REWARDED_VIDEO }, AdsManager.Instance.Shown);
@@ -28,7 +28,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J2_BrowsingSpawnsEachCarWithItsStats()
+    public void BrowsingSpawnsEachCarWithItsStats()
     {
         Play.Start("CarSelection");
         Play.Do("wait 3.5");
@@ -85,7 +85,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J3_BuyingTakesThePriceOrAsksForCash()
+    public void BuyingTakesThePriceOrAsksForCash()
     {
         Play.Start("CarSelection", ("CurrentCar", 3), ("7", 1), ("TotalCash", 25000));
         Play.Do("wait 3.5", "call CarSelectionPanel ShowHideConfirm");
@@ -105,7 +105,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J4_AWatchedAdPaysFreeCash()
+    public void AWatchedAdPaysFreeCash()
     {
         Play.Start("CarSelection", ("TotalCash", 100));
         Play.Do("call CarSelectionPanel CallFreeCash false");
@@ -136,7 +136,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J5_PlaySavesTheCarAndLoadsTheLevel()
+    public void PlaySavesTheCarAndLoadsTheLevel()
     {
         Play.Start("CarSelection", ("CurrentLevel", 4));
         Play.Do("wait 3.5", "call CarSelectionPanel btnPlay");

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>A race level from its start to its end panels (J6 to J13).</summary>
+/// <summary>A race level from its start to its end panels.</summary>
 public class RaceTests
 {
     static bool Count(string image) { return Play.Obj(image).GetComponent<Image>().enabled; }
@@ -13,7 +13,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J6_TheChosenCarStartsAfterTheCountdown()
+    public void TheChosenCarStartsAfterTheCountdown()
     {
         Play.Race(2, ("CurrentCar", 3));
         GameObject player = GameObject.FindGameObjectWithTag("Player");
@@ -50,7 +50,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J7_RatingPanelAndIntroHoldTheRaceUntilAnswered()
+    public void RatingPanelAndIntroHoldTheRaceUntilAnswered()
     {
         Play.Start("1", ("CurrentLevel", 1));
         Assert.Equal("Level 1", Play.Text("LevelNoText"));
@@ -90,7 +90,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J8_SoundMusicAndControlSettings()
+    public void SoundMusicAndControlSettings()
     {
         Play.Race(2);
         Play.Do("call GameManager btnSound");
@@ -124,7 +124,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J9_BoostSpendsTheMeterAndNeedsHalfASecond()
+    public void BoostSpendsTheMeterAndNeedsHalfASecond()
     {
         Play.Race(2);
         Assert.Equal(5f, PlayerController.BoostTime);
@@ -139,7 +139,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J10_PauseByButtonOrEscapeUntilTheRaceEnds()
+    public void PauseByButtonOrEscapeUntilTheRaceEnds()
     {
         Play.Race(2);
         Play.Do("call GameManager btnPause_Resume");
@@ -161,7 +161,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J11_LosingEndsTheRaceAndEverySecondLossOffersTheStore()
+    public void LosingEndsTheRaceAndEverySecondLossOffersTheStore()
     {
         Play.Race(5, ("CurrentCar", 1));
         Play.Do("wait 7", "call GameManager GameOver");
@@ -211,7 +211,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J12_WinningShowsTheMedalUnlocksTheNextLevelAndPaysOnce()
+    public void WinningShowsTheMedalUnlocksTheNextLevelAndPaysOnce()
     {
         Play.Race(2, ("CurrentLevel", 2), ("TotalCash", 100));
         Play.Do("wait 75.4");
@@ -276,7 +276,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J13_RestartHomeAndNextLeaveTheRace()
+    public void RestartHomeAndNextLeaveTheRace()
     {
         Play.Race(3, ("CurrentLevel", 3));
         Play.Do("wait 7");
