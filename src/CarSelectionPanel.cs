@@ -178,7 +178,7 @@ public class CarSelectionPanel : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
 
         // CarIndex must be within Cars; index 4 needs at least five prefabs.
-        Car = Instantiate(Cars[CarIndex]) as GameObject;
+        Car = Instantiate(Cars[CarIndex]);
         Car.transform.position = GeneratePosition.transform.position;
         Car.transform.rotation = GeneratePosition.transform.rotation;
         Car.SetActive(true);
@@ -531,9 +531,7 @@ public class CarSelectionPanel : MonoBehaviour
 
         LoadingPanel.SetActive(true);
 
-        AsyncOperation AO = Application.LoadLevelAsync(LevelName);
-
-        yield return AO;
+        yield return Application.LoadLevelAsync(LevelName);
     }
 
 

@@ -139,9 +139,7 @@ public class GameManager : MonoBehaviour
     IEnumerator ShowText()
     {
 
-        char[] arr = Instruction.ToCharArray();
-
-        foreach (char c in arr)
+        foreach (char c in Instruction)
         {
 
             if (FinishText)
@@ -379,8 +377,7 @@ public class GameManager : MonoBehaviour
     {
         Time.timeScale = 1;
         LoadingPanel.SetActive(true);
-        AsyncOperation AO = Application.LoadLevelAsync(levelname);
-        yield return AO;
+        yield return Application.LoadLevelAsync(levelname);
 
     }
 
@@ -897,8 +894,7 @@ public class GameManager : MonoBehaviour
 
             int minute = Mathf.FloorToInt(totaltime / 60F);
             int seconds = Mathf.FloorToInt(totaltime - minute * 60);
-            string textTime = string.Format("{0:00}:{1:00}", minute, seconds);
-            FinishTotalTime = textTime;
+            FinishTotalTime = string.Format("{0:00}:{1:00}", minute, seconds);
         }
     }
 }
