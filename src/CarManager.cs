@@ -17,9 +17,9 @@ public class CarManager : MonoBehaviour
 
             // Every object tagged "Wheels" in the scene starts spinning, not only this car's.
             GameObject[] wheels = GameObject.FindGameObjectsWithTag("Wheels");
-            foreach (var i in wheels)
+            foreach (var wheel in wheels)
             {
-                i.GetComponent<Rotator>().enabled = true;
+                wheel.GetComponent<Rotator>().enabled = true;
             }
 
             StartCoroutine(SetCam());

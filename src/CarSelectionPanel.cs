@@ -97,11 +97,12 @@ public class CarSelectionPanel : MonoBehaviour
 
 
 
-        // t is still 0 here, so the first spawn plays CarAnimStart rather than CarInfoChange.
+        // switchedByButton is still 0 here, so the first spawn plays CarAnimStart rather than
+        // CarInfoChange.
         StartCoroutine(ChangeCar());
     }
 
-    int t;
+    int switchedByButton;
     // This function will change and instantiate next car.
     public void btnNext()
     {
@@ -111,7 +112,7 @@ public class CarSelectionPanel : MonoBehaviour
         {
             // Marks that a switch came from a button, so ChangeCar plays the info-change
             // animation.
-            t = 1;
+            switchedByButton = 1;
             // We will remove look target of camera. We will plan to set its position and rotation back.
             MainCamera.GetComponent<RCC_CameraOrbit>().target = null;
             MainCamera.transform.position = MainCameraTransform.position;
@@ -136,7 +137,7 @@ public class CarSelectionPanel : MonoBehaviour
     {
         if (CarAnimator.runtimeAnimatorController == null)
         {
-            t = 1;
+            switchedByButton = 1;
             // We will remove look target of camera. We will plan to set its position and rotation back.
             MainCamera.GetComponent<RCC_CameraOrbit>().target = null;
             MainCamera.transform.position = MainCameraTransform.position;
@@ -170,7 +171,7 @@ public class CarSelectionPanel : MonoBehaviour
             Destroy(Car, 3f);
         }
 
-        if (t != 0)
+        if (switchedByButton != 0)
         {
             CarAnimator.runtimeAnimatorController = CarInfoChange;
         }
@@ -446,12 +447,12 @@ public class CarSelectionPanel : MonoBehaviour
 
 
     /// <summary>
-    /// c picks the wording: true for failed purchase, false for a voluntary request. Each call
-    /// toggles the panel, so a second call closes it along with the confirmation panel.
+    /// notEnoughCash picks the wording: true for failed purchase, false for a voluntary request.
+    /// Each call toggles the panel, so a second call closes it along with the confirmation panel.
     /// </summary>
-    public void CallFreeCash(bool c)
+    public void CallFreeCash(bool notEnoughCash)
     {
-        if (c)
+        if (notEnoughCash)
         {
             AdTitleText.text = "NOT ENOUGH CASH";
             ADDescText.text = "YOU DONT HAVE ENOUGH CASH \n TO BUY THIS CAR";
